@@ -1,0 +1,27 @@
+using System.Globalization;
+using VALRELIO.Runtime.Core.Serialization;
+
+namespace VALRELIO.Runtime.DataObject.Entity
+{
+    /// <summary>
+    /// 版本化的联机语言文本访问器实现者接口
+    /// </summary>
+    public interface IVersionedMultilingualAccessorImplementor
+    {
+        string Get(string cultureName, EntityValueVersion version);
+
+        string GetValue(string cultureKey, EntityValueVersion version);
+
+        string GetValue(CultureInfo culture, EntityValueVersion version);
+
+        string Get(EntityValueVersion version);
+
+        void Set(string value, string cultureName, EntityValueVersion version);
+
+        void SetValue(string value, string cultureKey, EntityValueVersion version);
+
+        void SetValue(string value, CultureInfo culture, EntityValueVersion version);
+
+        void Set(string value, EntityValueVersion version);
+    }
+}

@@ -1,0 +1,4 @@
+namespace VALRELIO.Runtime.DataObject.Entity
+{
+    public delegate void PropertyValueChangedEventHandler(object sender, PropertyValueChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace VALRELIO.Runtime.DataObject.Entity
+{
+    public delegate void PropertyValueChangingEventHandler(object sender, PropertyValueChangingEventArgs e);
+}

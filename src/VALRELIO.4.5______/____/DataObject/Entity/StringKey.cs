@@ -1,0 +1,18 @@
+using System;
+namespace VALRELIO.Runtime.DataObject.Entity
+{
+    #region StringKey
+    /// <summary>
+    /// 此实体主键类限 string 数据类型的主键使用
+    /// </summary>
+	[Serializable()]
+    public class StringKey : SingleKey<string>
+    {
+        #region Constructors
+		public StringKey(string entityName) : base(entityName) { }
+		public StringKey(string entityName, string value) : base(entityName, value) {}
+        #endregion //Constructors
+    }
+    #endregion //StringKey
+
+}
