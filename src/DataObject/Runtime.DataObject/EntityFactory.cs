@@ -6,8 +6,6 @@ using VALRELIO.Runtime.DataObject.Entity.Collections;
 
 namespace VALRELIO.Runtime.DataObject.Entity
 {
-    public delegate void PropertyValueChangedEventHandler(AbstractEntity sender, PropertyValueChangedEventArgs args);
-    public delegate void PropertyValueChangingEventHandler(AbstractEntity sender, PropertyValueChangingEventArgs args);
 
 
     /// <summary>

@@ -20,7 +20,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
     /// </summary>
     [BusinessAttribute("VALRELIO.Runtime.Metadata.VALRELIOEntity", MetadataRuntimeType.Dynamic)]
     [Serializable]
-    public class VALRELIOEntity : AbstractEntity, IVersionedPropertyAccessorImplementor, IPropertyValueEnumerable, IMetadataAware
+    public class VALRELIOEntity : AbstractEntity, IBaseEntity, IVersionedPropertyAccessorImplementor, IPropertyValueEnumerable, IMetadataAware
     {
         private static readonly IGTPLog logger = VALRELIOLogManager.GetLogger(typeof (VALRELIOEntity));
         [NonSerialized]

@@ -4,15 +4,11 @@ namespace VALRELIO.Runtime.DataObject.Entity
     using System.Data;
     using System.Runtime.Serialization;
     using System.Diagnostics;
-    using VALRELIO.Runtime.Future;
     using VALRELIO.Runtime.Metadata;
     using VALRELIO.Runtime.Metadata.Model;
-    using VALRELIO.Runtime.DataObject.Future;
     using VALRELIO.Runtime.DataObject.Enums;
     using VALRELIO.Runtime.Metadata.Model.Entity;
     using VALRELIO.Runtime.Common.Logging;
-    using VALRELIO.Runtime.Common.Utils.Text;
-    using VALRELIO.Runtime.Common.Utils;
     ///<summary>
     ///实体的属性项
     ///</summary>

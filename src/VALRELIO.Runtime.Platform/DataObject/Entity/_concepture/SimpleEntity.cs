@@ -6,8 +6,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using VALRELIO.Runtime.Common.Logging;
-using VALRELIO.Runtime.DataObject.Commons;
-using VALRELIO.Runtime.DataObject.Metadata;
 using Entity = VALRELIO.Runtime.Metadata.Model.Entity;
 
 namespace VALRELIO.Runtime.DataObject.Entity

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using VALRELIO.Runtime.Metadata.Model;
 using VALRELIO.Runtime.Metadata.Model.Enums;
 using VALRELIO.Runtime.DataObject.Entity.Collections;
-using VALRELIO.Runtime.Core.Serialization;
 
 namespace VALRELIO.Runtime.DataObject.Entity
 {

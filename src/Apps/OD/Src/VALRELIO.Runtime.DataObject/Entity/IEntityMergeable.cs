@@ -1,5 +1,4 @@
 using VALRELIO.Runtime.DataObject.Entity.Collections;
-using VALRELIO.Runtime.Core.Serialization;
 
 namespace VALRELIO.Runtime.DataObject.Entity
 {

@@ -1,5 +1,4 @@
 using System.Globalization;
-using VALRELIO.Runtime.Core.Serialization;
 
 namespace VALRELIO.Runtime.DataObject.Entity
 {

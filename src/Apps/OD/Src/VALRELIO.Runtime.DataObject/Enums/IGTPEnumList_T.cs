@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using VALRELIO.Runtime.Core.Serialization;
 
 
 namespace VALRELIO.Runtime.DataObject.Enums

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using VALRELIO.Runtime.DataObject.Entity.Collections;
 using VALRELIO.Runtime.Common.Logging;
-using VALRELIO.Runtime.Core.Serialize;
-using VALRELIO.Runtime.Core.Serialization;
 
 namespace VALRELIO.Runtime.DataObject.Entity
 {

@@ -1,0 +1,4 @@
+using Xunit;
+
+// EntityFactory's property events are static: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
