@@ -26,7 +26,7 @@ namespace VALRELIO.Runtime.Scripts
         {
             if (throwIfNotFound)
             {
-                throw new NotSupportedException("No script engine is available in this stand-in: " + name);
+                throw new NotSupportedException("替身中没有可用的脚本引擎：" + name);
             }
             return null;
         }
