@@ -103,10 +103,18 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
         internal static void OnPropertyValueChanged(VALRELIOEntity entity, PropertyValueChangedEventArgs e)
         {
+            if (PropertyValueChanged != null)
+            {
+                PropertyValueChanged(entity, e);
+            }
         }
 
         internal static void OnPropertyValueChanging(VALRELIOEntity entity, PropertyValueChangingEventArgs e)
         {
+            if (PropertyValueChanging != null)
+            {
+                PropertyValueChanging(entity, e);
+            }
         }
 
         #endregion

@@ -118,12 +118,12 @@ namespace VALRELIO.Runtime.DataObject.Entity
         /// 触发属性值变化事件
         /// </summary>
         /// <param name="value">新值</param>
-        private void OnPropertyValueChanged(object value)
+        private void OnPropertyValueChanged(object oldValue, object value)
         {
             if (DisablePropertyEventScope.Current == null)
             {
                 VALRELIOEntity entity = _entity;
-                PropertyValueChangedEventArgs e = new PropertyValueChangedEventArgs(this._propertyName, this.Value, value);
+                PropertyValueChangedEventArgs e = new PropertyValueChangedEventArgs(this._propertyName, oldValue, value);
                 if (entity != null)
                 {
                     EntityFactory.OnPropertyValueChanged(entity, e);
@@ -319,7 +319,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             }
 
             //触发属性值变化后的事件
-            OnPropertyValueChanged(value);
+            OnPropertyValueChanged(oldValue, value);
         }
 
         /// <summary>

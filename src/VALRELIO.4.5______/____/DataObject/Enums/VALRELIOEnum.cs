@@ -312,7 +312,7 @@ namespace VALRELIO.Runtime.DataObject.Enums
         /// <returns>枚举类型的元数据配置信息</returns>
         public IEnumItemInfo GetMetadata()
         {
-            if (IsBaseItem)
+            if (!IsBaseItem)
             {
                 return null;
             }
