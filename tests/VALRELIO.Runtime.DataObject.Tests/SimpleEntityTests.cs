@@ -39,7 +39,9 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.IsType<List<string>>(tags);
             Assert.Same(tags, view.GetList("Tags"));
             Assert.IsType(typeof(List<>).MakeGenericType(EntityFactory.GetRuntimeClass("Test.OrderLine")), view.GetList("Lines"));
-            Assert.Equal("[Lines],[Tags],\r\n[List],[List],", view.ToString());
+            Assert.IsType(typeof(List<>).MakeGenericType(EntityFactory.GetRuntimeClass("Test.Address")), view.GetList("Addresses"));
+            Assert.IsType<List<VALRELIO.Runtime.DataObject.Enums.VALRELIOEnum>>(view.GetList("Statuses"));
+            Assert.Equal("[Addresses],[Lines],[Statuses],[Tags],\r\n[List],[List],[List],[List],", view.ToString());
         }
 
         [Fact]
