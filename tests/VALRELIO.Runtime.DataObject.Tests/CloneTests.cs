@@ -19,14 +19,18 @@ namespace VALRELIO.Runtime.DataObject.Tests
             order.GetList<VALRELIOEntity>("Lines").Add(line);
             VALRELIOEntity detail = (VALRELIOEntity)EntityFactory.CreateEntity("Test.OrderLine");
             order["Detail"] = detail;
-            AbstractEntity customer = EntityFactory.CreateEntity("Test.Customer");
+            VALRELIOEntity customer = (VALRELIOEntity)EntityFactory.CreateEntity("Test.Customer");
+            customer.AcceptChanges();
             order["Customer"] = customer;
+
+            order.AcceptChanges();
+            ChangeSummary originalSummary = order.GetChangeSummary();
 
             VALRELIOEntity clone = order.Clone();
 
             Assert.IsType(order.GetType(), clone);
             Assert.Equal("original", clone["Title"]);
-            Assert.Equal(EntityState.Modified, clone.GetEntityState());
+            Assert.Equal(EntityState.Unchanged, clone.GetEntityState());
             Assert.Same(customer, clone["Customer"]);
             Assert.NotSame(detail, clone["Detail"]);
             VALRELIOEntity clonedLine = clone.GetList<VALRELIOEntity>("Lines")[0];
@@ -39,6 +43,9 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.Equal("original", order["Title"]);
             Assert.Equal("pen", line["Product"]);
             Assert.Single(order.GetList("Lines"));
+            Assert.Equal(new[] { "Title" }, clone.GetChangeSummary().ChangedProperties);
+            Assert.Equal(EntityState.Modified, clone.GetChangeSummary().EntityState);
+            Assert.Empty(originalSummary.ChangedProperties);
         }
     }
 }

@@ -44,6 +44,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.Equal(11L, lines[1]["ID"]);
             Assert.NotSame(added, lines[1]);
             Assert.True(target.HasCommittableChanges());
+            Assert.Equal(EntityState.Modified, target.GetEntityState());
         }
 
         [Fact]

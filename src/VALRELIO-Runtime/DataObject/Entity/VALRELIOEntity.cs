@@ -458,7 +458,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 //不是被删除 
                 //也不是创建
                 //那么该实体就设置为修改状态
-                switch (this.GetEntityState())
+                switch (entity.GetEntityState())
                 {
                     case (EntityState.Modified):
                         {
@@ -667,6 +667,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             VALRELIOEntity newEntity = (VALRELIOEntity)this.MemberwiseClone();
             PropertyValueCollection pvCollection = new PropertyValueCollection(newEntity);
             newEntity._propertyValues = pvCollection;
+            newEntity._changeSummary = null;
             foreach (IPropertyValue pValue in this._propertyValues)
             {
                 pvCollection.Add((IPropertyValue)pValue.Clone());
