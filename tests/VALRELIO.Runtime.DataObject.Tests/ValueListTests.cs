@@ -24,6 +24,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.True(untyped.Contains(paid));
             Assert.Equal("1,2", untyped.ToString());
             Assert.Equal("1,2", Convert.ToString(list));
+            Assert.Equal("1,2", ((object)list).ToString());
 
             Assert.True(untyped.Remove(paid));
             Assert.False(list.Remove(paid));
@@ -48,6 +49,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.False(list.Contains("a,b"));
             Assert.Equal("a,b,c", list.FullString);
             Assert.Equal("a,b,c", Convert.ToString(list));
+            Assert.Equal("a,b,c", ((object)list).ToString());
             Assert.Equal(new[] { "x", "y" }, StringList.ValueOf("x,y"));
         }
 

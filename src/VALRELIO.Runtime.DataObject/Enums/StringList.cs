@@ -38,7 +38,7 @@ namespace VALRELIO.Runtime.DataObject
 
 		public string FullString
 		{
-			get { return string.Join(",", _innerList); }
+			get { return string.Join(Splitter, _innerList); }
 		}
 
 		#region IConvertible 成员
@@ -139,7 +139,7 @@ namespace VALRELIO.Runtime.DataObject
 
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			info.AddValue("InnerList", _innerList);
+			info.AddValue("InnerList", new List<string>(_innerList));
 		}
 
 		#endregion
@@ -149,7 +149,7 @@ namespace VALRELIO.Runtime.DataObject
 			return new StringList(fullStr);
 		}
 
-		public string ToString()
+		public override string ToString()
 		{
 			return FullString;
 		}

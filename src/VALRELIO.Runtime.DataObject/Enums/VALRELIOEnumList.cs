@@ -161,7 +161,7 @@ namespace VALRELIO.Runtime.DataObject
 			return Add((T)item);
 		}
 
-		private string ToString() {
+		public override string ToString() {
 			return string.Join(Splitter,_innerList);
 		}
 

@@ -153,7 +153,7 @@ namespace VALRELIO.Runtime.DataObject.Enums
         /// <returns></returns>
         public bool Contains(VALRELIOEnum enum1)
         {
-            if (_isComposite)
+            if (!IsBaseItem)
             {
                 if (enum1.IsBaseItem)
                 {
@@ -489,13 +489,13 @@ namespace VALRELIO.Runtime.DataObject.Enums
         }
         string IConvertible.ToString(IFormatProvider provider)
         {
-            return this.value;
+            return this.Value;
         }
         object IConvertible.ToType(Type conversionType, IFormatProvider provider)
         {
             if (conversionType == typeof(string))
             {
-                return this.value;
+                return this.Value;
             }
             throw new InvalidCastException();
         }

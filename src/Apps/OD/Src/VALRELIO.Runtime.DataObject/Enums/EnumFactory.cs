@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -13,7 +14,7 @@ namespace VALRELIO.Runtime.DataObject.Enums
     public static class EnumFactory
     {
         private static readonly IDictionary<string, IDictionary<string, VALRELIOEnum>>
-            instances = new Dictionary<string, IDictionary<string, VALRELIOEnum>>();
+            instances = new ConcurrentDictionary<string, IDictionary<string, VALRELIOEnum>>();
 
         private static readonly IGTPLog logger = VALRELIOLogManager.GetLogger(typeof(EnumFactory));
 
@@ -150,7 +151,7 @@ namespace VALRELIO.Runtime.DataObject.Enums
         {
             CheckEnumTypeName(typeName);
             var definition = _helper.GetEnumInfo(typeName);
-            var isComposited = definition.IsComposite;
+            var isComposited = definition != null && definition.IsComposite;
             if (!isComposited)
             {
                 CheckEnumName(name);
@@ -235,7 +236,7 @@ namespace VALRELIO.Runtime.DataObject.Enums
             CheckEnumTypeName(typeName);
 
             var definition = _helper.GetEnumInfo(typeName);
-            var isComposited = definition.IsComposite;
+            var isComposited = definition != null && definition.IsComposite;
             if (!isComposited)
             {
                 CheckEnumValue(value);
