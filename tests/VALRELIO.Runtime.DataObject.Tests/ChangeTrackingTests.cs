@@ -61,6 +61,11 @@ namespace VALRELIO.Runtime.DataObject.Tests
             loaded.Delete();
             Assert.Equal(EntityState.Deleted, loaded.GetEntityState());
             Assert.True(loaded.HasCommittableChanges());
+
+            VALRELIOEntity created = NewOrder();
+            created.SetCreated();
+            created.SetNull("Title");
+            Assert.Equal(EntityState.Created, created.GetEntityState());
         }
 
         [Fact]
@@ -72,6 +77,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.StartsWith("000009", Assert.Throws<VALRELIODataException>(() => order.SetCreated()).ErrorCode);
             Assert.StartsWith("000010", Assert.Throws<VALRELIODataException>(() => order.SetModified()).ErrorCode);
             Assert.StartsWith("000010", Assert.Throws<VALRELIODataException>(() => order["Title"] = "x").ErrorCode);
+            Assert.StartsWith("000010", Assert.Throws<VALRELIODataException>(() => order.SetNull("Title")).ErrorCode);
         }
     }
 }

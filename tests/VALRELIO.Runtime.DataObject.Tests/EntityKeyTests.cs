@@ -1,3 +1,5 @@
+using System.IO;
+using System.Runtime.Serialization;
 using VALRELIO.Runtime.DataObject.Entity;
 using VALRELIO.Runtime.Metadata.Model.Entity;
 using Xunit;
@@ -9,6 +11,15 @@ namespace VALRELIO.Runtime.DataObject.Tests
     /// </summary>
     public class EntityKeyTests
     {
+        private static object RoundTrip(object value)
+        {
+            DataContractSerializer serializer = new DataContractSerializer(value.GetType());
+            MemoryStream stream = new MemoryStream();
+            serializer.WriteObject(stream, value);
+            stream.Position = 0;
+            return serializer.ReadObject(stream);
+        }
+
         [Fact]
         public void KeyComesFromTheMetadataKeyProperty()
         {
@@ -25,6 +36,11 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.Equal(42L, key.Value);
             Assert.Equal("Test.Order", key.EntityName);
             Assert.Equal(key, same.GetEntityKey());
+            AbstractEntity other = EntityFactory.CreateEntity("Test.Order");
+            other["ID"] = (1L << 32) + 43;
+            Assert.Equal(order.GetHashCode(), other.GetHashCode());
+            Assert.True(order == same);
+            Assert.False(order == other);
             Assert.Equal(key.GetHashCode(), same.GetEntityKey().GetHashCode());
             Assert.Equal("Test.Order{42}", key.ToString());
             Assert.Equal(new StringKey("Test.Customer", "C1"), customer.GetEntityKey());
@@ -48,9 +64,9 @@ namespace VALRELIO.Runtime.DataObject.Tests
         {
             AbstractKey.CheckKeyType(1L);
             AbstractKey.CheckKeyType("a");
-            Assert.False(AbstractKey.CheckKeyType(1, false));
+            Assert.False(AbstractKey.CheckKeyType(1.5, false));
             Assert.StartsWith("000018", Assert.Throws<VALRELIODataException>(() => AbstractKey.CheckKeyType(null)).ErrorCode);
-            Assert.StartsWith("000019", Assert.Throws<VALRELIODataException>(() => AbstractKey.CheckKeyType(1)).ErrorCode);
+            Assert.StartsWith("000019", Assert.Throws<VALRELIODataException>(() => AbstractKey.CheckKeyType(1.5)).ErrorCode);
         }
 
         [Fact]
@@ -63,6 +79,8 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.Equal(12, key.Value);
             Assert.Equal(new IntegerKey("Test.OrderLine", 12), key);
             Assert.NotEqual<AbstractKey>(new LongKey("Test.OrderLine", 12), key);
+            Assert.Equal(key, RoundTrip(key));
+            Assert.Equal(new LongKey("Test.Order", 3), RoundTrip(new LongKey("Test.Order", 3)));
             Assert.StartsWith("000005", Assert.Throws<VALRELIODataException>(() => new StringKey("", "a")).ErrorCode);
         }
     }

@@ -1,4 +1,7 @@
+using System.Collections.Specialized;
 using System.Globalization;
+using System.IO;
+using System.Runtime.Serialization;
 using VALRELIO.Runtime.DataObject.Entity;
 using Xunit;
 
@@ -23,6 +26,8 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.Equal("订单", caption.GetValue(CultureInfo.GetCultureInfo("zh-CN")));
             Assert.Null(caption.Get("fr-FR"));
             Assert.Equal(2, caption.Count);
+            caption.Set(null, "fr-FR");
+            Assert.False(caption.Equals(EntityFactory.CreateEntity("Test.Order").GetMultilingualString("Caption")));
 
             CultureInfo saved = CultureInfo.CurrentUICulture;
             try
@@ -60,6 +65,17 @@ namespace VALRELIO.Runtime.DataObject.Tests
 
             versions.Set("loaded", "de-DE", EntityValueVersion.Original);
             Assert.Equal("loaded", caption.Get("de-DE"));
+
+            versions.Set("v3", "en-US", EntityValueVersion.Current);
+            Assert.Equal("v1", versions.Get("en-US", EntityValueVersion.Original));
+
+            DataContractSerializer serializer = new DataContractSerializer(typeof(MultilingualString), new[] { typeof(ListDictionary) });
+            MemoryStream stream = new MemoryStream();
+            serializer.WriteObject(stream, caption);
+            stream.Position = 0;
+            MultilingualString restored = (MultilingualString)serializer.ReadObject(stream);
+            restored.Set("v4", "en-US");
+            Assert.Equal("v4", restored.Get("en-US"));
         }
 
         [Fact]

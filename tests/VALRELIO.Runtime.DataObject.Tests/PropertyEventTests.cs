@@ -47,7 +47,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
             order["Title"] = "kept";
             PropertyValueChangingEventHandler handler = delegate(object s, PropertyValueChangingEventArgs e)
             {
-                e.Canceled = "refused".Equals(e.NewValue);
+                e.Canceled = e.NewValue == null || "refused".Equals(e.NewValue);
             };
 
             EntityFactory.PropertyValueChanging += handler;
@@ -56,6 +56,9 @@ namespace VALRELIO.Runtime.DataObject.Tests
                 order["Title"] = "refused";
                 Assert.Equal("kept", order["Title"]);
                 order["Title"] = "accepted";
+                Assert.Equal("accepted", order["Title"]);
+                ((VALRELIOEntity)order).AcceptChanges();
+                order.SetNull("Title");
                 Assert.Equal("accepted", order["Title"]);
             }
             finally

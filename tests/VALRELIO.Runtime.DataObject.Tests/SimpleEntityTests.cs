@@ -34,6 +34,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
         public void ListsAreListsOfTheElementType()
         {
             AbstractEntity view = EntityFactory.CreateEntity("Test.OrderView");
+            view["Tags"] = null;
 
             IList tags = view.GetList("Tags");
             Assert.IsType<List<string>>(tags);

@@ -89,6 +89,10 @@ namespace VALRELIO.Runtime.DataObject.Tests
             Assert.Equal("k|v", dict.ToString());
             Assert.Equal("v", Convert.ToString(dict));
             Assert.Equal(new DataDict("k", "other"), dict);
+            Assert.Equal(new DataDict("k", "other").GetHashCode(), dict.GetHashCode());
+            Assert.Equal(0, dict.CompareTo(DataDict.ValueOf("k", "v")));
+            Assert.True(dict.CompareTo(DataDict.ValueOf("l", "v")) < 0);
+            Assert.False(new DataDict(null, "x").Equals(new DataDict("", "y")));
         }
 
         [Fact]

@@ -266,7 +266,8 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 return false;
             }
 
-            return GetHashCode() == entity.GetHashCode();
+            AbstractKey entityKey = GetEntityKey();
+            return entityKey != null && entityKey.Equals(entity.GetEntityKey()) && GetHashCode() == entity.GetHashCode();
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (isValidItemType)
             {
                 logger.WriteTraceLog(LogLevel.Error,
-                    string.Format("实体运行期类型[{0}]必须继承于类型BaseEntity｛1｝",
+                    string.Format("实体运行期类型[{0}]必须继承于类型BaseEntity{1}",
                     itemType.FullName, "BaseEntity"));
                 throw new VALRELIODataException("000008$TYPE_MUST_INHERITED_GTPENTITY", itemType.FullName);
             }

@@ -57,7 +57,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             int hash = 39 * EntityName.GetHashCode();
             foreach(DictionaryEntry dictionaryEntry in this._properties)
             {
-                hash ^= (dictionaryEntry.Key.GetHashCode() * 29 + dictionaryEntry.Value.GetHashCode());
+                hash ^= (StringComparer.OrdinalIgnoreCase.GetHashCode(dictionaryEntry.Key) * 29 + (dictionaryEntry.Value == null ? 0 : dictionaryEntry.Value.GetHashCode()));
             }
             return hash;
         }

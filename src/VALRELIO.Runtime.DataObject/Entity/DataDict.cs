@@ -399,11 +399,11 @@ namespace VALRELIO.Runtime.DataObject
 
         public int CompareTo(DataDict other)
         {
-            if (_key == other.Key && _value == other.Value)
+            if (Key.Length > 0 || other.Key.Length > 0)
             {
-                return 1;
+                return string.CompareOrdinal(Key, other.Key);
             }
-            return 0;
+            return string.CompareOrdinal(Value, other.Value);
         }
 
         #endregion
@@ -556,7 +556,7 @@ namespace VALRELIO.Runtime.DataObject
 
             DataDict dict2 = obj as DataDict;
 
-            if (this.Key != null)
+            if (this.Key.Length > 0)
             {
                 if (dict2.Key == this.Key)
                 {
@@ -566,7 +566,7 @@ namespace VALRELIO.Runtime.DataObject
                 return false;
             }
 
-            if (dict2.Key != null)
+            if (dict2.Key.Length > 0)
             {
                 return false;
             }
@@ -576,7 +576,7 @@ namespace VALRELIO.Runtime.DataObject
 
         public override int GetHashCode()
         {
-            return Key.GetHashCode() * 29 + Value.GetHashCode();
+            return Key.GetHashCode() * 29 + (Key.Length > 0 ? 0 : Value.GetHashCode());
         }
 
         public static bool operator !=(DataDict dict1, DataDict dict2)

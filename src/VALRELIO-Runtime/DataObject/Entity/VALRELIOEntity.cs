@@ -57,6 +57,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         protected VALRELIOEntity(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             this._propertyValues = (PropertyValueCollection)info.GetValue("PropertyValues", typeof(PropertyValueCollection));
+            this._entityState = (EntityState)info.GetValue("EntityState", typeof(EntityState));
         }
 
         /// <summary>
@@ -68,6 +69,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         {
             base.GetObjectData(info, context);
             info.AddValue("PropertyValues", this._propertyValues);
+            info.AddValue("EntityState", this._entityState);
         }
 
         #region 增加新的构造函数,将来的内部构造函数
@@ -189,7 +191,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             IPropertyValue pValue = this.GetPropertyValue(propertyName, true);
             pValue.SetNull(EntityValueVersion.Current);
 
-            this._entityState = EntityState.Modified;
+            this.SetModified();
         }
         #endregion
 

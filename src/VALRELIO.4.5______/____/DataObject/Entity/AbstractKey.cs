@@ -191,7 +191,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         public static bool CheckKeyType(Type keyType, bool throwOnFailure)
         {
             TypeCode code = Type.GetTypeCode(keyType);
-            if (code == TypeCode.Int64 || code == TypeCode.String)
+            if (code == TypeCode.Int32 || code == TypeCode.Int64 || code == TypeCode.String)
             {
                 return true;
             }

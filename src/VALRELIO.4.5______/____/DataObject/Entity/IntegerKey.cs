@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 namespace VALRELIO.Runtime.DataObject.Entity
 {
     #region IntegerKey
@@ -11,6 +12,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         #region Constructors
 		public IntegerKey(string entityName) : base(entityName) { }
 		public IntegerKey(string entityName, int value) : base(entityName, value) {}
+		protected IntegerKey(SerializationInfo info, StreamingContext context) : base(info, context) { }
         #endregion //Constructors
     }
     #endregion //IntegerKey

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace VALRELIO.Runtime.DataObject.Entity
 {
@@ -12,6 +13,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         #region Constructors
 		public LongKey(string entityName) : base(entityName) { }
 		public LongKey(string entityName, long value) : base(entityName, value) {}
+		protected LongKey(SerializationInfo info, StreamingContext context) : base(info, context) { }
         #endregion //Constructors
     }
     #endregion //LongKey

@@ -290,7 +290,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             _lazyLoad = false;
             object oldValue = GetValue(EntityValueVersion.Current);
 
-            if (oldValue == value)
+            if (oldValue == value || (value is ValueType && value.Equals(oldValue)))
             {
                 if (!(value is ICommittable))
                 {
@@ -435,7 +435,10 @@ namespace VALRELIO.Runtime.DataObject.Entity
         public void SetNull(EntityValueVersion version)
         {
             SetValue(version, null);
-            _isDirty = true;
+            if (version == EntityValueVersion.Current && GetValue(version) == null)
+            {
+                _isDirty = true;
+            }
         }
     }
 }

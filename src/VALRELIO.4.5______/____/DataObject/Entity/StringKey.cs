@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 namespace VALRELIO.Runtime.DataObject.Entity
 {
     #region StringKey
@@ -11,6 +12,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         #region Constructors
 		public StringKey(string entityName) : base(entityName) { }
 		public StringKey(string entityName, string value) : base(entityName, value) {}
+		protected StringKey(SerializationInfo info, StreamingContext context) : base(info, context) { }
         #endregion //Constructors
     }
     #endregion //StringKey

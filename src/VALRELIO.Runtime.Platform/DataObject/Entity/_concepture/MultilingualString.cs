@@ -251,7 +251,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             foreach (DictionaryEntry entry in Values)
             {
                 hashCode ^= 29*entry.Key.GetHashCode() ^
-                            entry.Value.GetHashCode();
+                            (entry.Value == null ? 0 : entry.Value.GetHashCode());
             }
 
             hashCode ^= _isDirty.GetHashCode();
@@ -278,6 +278,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             _originalValues = (ListDictionary) info.GetValue("OriginalValues", typeof(ListDictionary));
             _currentValues = (ListDictionary) info.GetValue("CurrentValues", typeof(ListDictionary));
             _isDirty = info.GetBoolean("IsDirty");
+            _useDelta = info.GetBoolean("UseDelta");
 
             _systemInfo = null; // 反序列化不处理系统系统信息(可能需要更具上下文的关系来处理)
         }
@@ -287,6 +288,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             info.AddValue("OriginalValues", _originalValues);
             info.AddValue("CurrentValues", _currentValues);
             info.AddValue("IsDirty", _isDirty);
+            info.AddValue("UseDelta", _useDelta);
         }
 
         #endregion
@@ -340,9 +342,10 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (version == EntityValueVersion.Current)
             {
                 SetValue(value, cultureKey);
+                return;
             }
 
-            // 与非CURRENT效果一样
+            // 非CURRENT版本只写入原始快照
             _originalValues[cultureKey] = value;
         }
 

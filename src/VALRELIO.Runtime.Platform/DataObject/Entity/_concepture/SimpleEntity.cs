@@ -70,7 +70,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 var dataType = info[propertyName].DataType;
                 list = GetInnerSimpleList(dataType);
 
-                this.propertyValues.Add(propertyName, list);
+                this.propertyValues[propertyName] = list;
             }
 
             return list;
