@@ -85,7 +85,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(typeName))
             {
                 logger.WriteTraceLog(LogLevel.Info, "传入的实体的类型名称为空或null");
-                throw new VALRELIODataException("000005$TYPE_NAME_IS_NULL_OR_EMPTY", typeof(string).FullName);
+                throw new VALRELIODataException(DataErrorCode.TYPE_NAME_IS_NULL_OR_EMPTY, typeof(string).FullName);
             }
 
             this.typeName = typeName;

@@ -79,7 +79,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(entityName))
             {
                 logger.WriteTraceLog(LogLevel.WARN, "传入的实体的类型名称为空或null");
-                throw new VALRELIODataException("000005$TYPE_NAME_IS_NULL_OR_EMPTY", typeof(string).FullName);
+                throw new VALRELIODataException(DataErrorCode.TYPE_NAME_IS_NULL_OR_EMPTY, typeof(string).FullName);
             }
             _entityName = entityName;
         }
@@ -126,7 +126,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (key == null)
             {
                 logger.WriteTraceLog(LogLevel.WARN, "实体主键值不能为null");
-                throw new VALRELIODataException("000018$ENTITY_KEY_VALUE_IS_NULL");
+                throw new VALRELIODataException(DataErrorCode.ENTITY_KEY_VALUE_IS_NULL);
             }
 
             IEntityInfo entityInfo = keyInfo.Entity;
@@ -146,7 +146,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (key == null)
             {
                 logger.WriteTraceLog(LogLevel.WARN, "实体主键值不能为null");
-                throw new VALRELIODataException("000018$ENTITY_KEY_VALUE_IS_NULL");
+                throw new VALRELIODataException(DataErrorCode.ENTITY_KEY_VALUE_IS_NULL);
             }
 
             Type type = key.GetType();
@@ -163,7 +163,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
                 default:
                     logger.WriteTraceLog(LogLevel.WARN, "不支持的实体主键值或类型" + key.ToString());
-                    throw new VALRELIODataException("000019$NOT_SUPPORTED_ENTITY_KEY_OR_TYPE", key);
+                    throw new VALRELIODataException(DataErrorCode.NOT_SUPPORTED_ENTITY_KEY_OR_TYPE, key);
             }
         }
 
@@ -178,7 +178,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 logger.WriteTraceLog(LogLevel.WARN, "实体主键值不能为null");
                 if (throwOnFailure)
                 {
-                    throw new VALRELIODataException("000018$ENTITY_KEY_VALUE_IS_NULL");
+                    throw new VALRELIODataException(DataErrorCode.ENTITY_KEY_VALUE_IS_NULL);
                 }
 
                 return false;
@@ -199,7 +199,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (throwOnFailure)
             {
                 logger.WriteTraceLog(LogLevel.WARN, "不支持的实体主键值或类型：" + keyType.FullName);
-                throw new VALRELIODataException("000019$NOT_SUPPORTED_ENTITY_KEY_OR_TYPE", keyType.FullName);
+                throw new VALRELIODataException(DataErrorCode.NOT_SUPPORTED_ENTITY_KEY_OR_TYPE, keyType.FullName);
             }
             return false;
         }

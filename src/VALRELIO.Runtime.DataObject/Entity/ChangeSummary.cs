@@ -20,7 +20,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if ((object) entity == null)
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的 " + typeof(IEntity).FullName + " 类型实体为null");
-                throw new VALRELIODataException("000006$ENTITY_IS_NULL", typeof(IEntity).FullName);
+                throw new VALRELIODataException(DataErrorCode.ENTITY_IS_NULL, typeof(IEntity).FullName);
             }
 
             this.entity = entity;

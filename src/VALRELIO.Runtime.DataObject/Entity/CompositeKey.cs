@@ -27,7 +27,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         protected override void SetValue(object value)
         {
             logger.WriteTraceLog(LogLevel.Error, " 不允许设置组合键值：" + GetType().FullName);
-            throw new VALRELIODataException("000015$CAN_NOT_SET_COMPOSITE_KEY_VALUE", GetType().FullName);
+            throw new VALRELIODataException(DataErrorCode.CAN_NOT_SET_COMPOSITE_KEY_VALUE, GetType().FullName);
         }
 
         new public IDictionary Value

@@ -33,7 +33,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(typeName))
             {
                 logger.WriteTraceLog(LogLevel.Error, "传入的实体的类型名称为空或null");
-                throw new VALRELIODataException("000005$TYPE_NAME_IS_NULL_OR_EMPTY", typeof(String).FullName);
+                throw new VALRELIODataException(DataErrorCode.TYPE_NAME_IS_NULL_OR_EMPTY, typeof(String).FullName);
             }
         }
 
@@ -82,7 +82,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 logger.WriteTraceLog(LogLevel.Error,
                     string.Format("实体运行期类型[{0}]必须继承于类型BaseEntity{1}",
                     itemType.FullName, "BaseEntity"));
-                throw new VALRELIODataException("000008$TYPE_MUST_INHERITED_GTPENTITY", itemType.FullName);
+                throw new VALRELIODataException(DataErrorCode.TYPE_MUST_INHERITED_GTPENTITY, itemType.FullName);
             }
             
             if (typeof(VALRELIO.Runtime.Core.Emit.IDynamicObject).IsAssignableFrom(itemType))

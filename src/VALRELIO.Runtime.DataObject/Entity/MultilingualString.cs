@@ -70,7 +70,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(cultureKey))
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的区域信息主键不允许为空或者null");
-                throw new VALRELIODataException("000014$CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY", typeof(string).FullName);
+                throw new VALRELIODataException(DataErrorCode.CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY, typeof(string).FullName);
             }
 
             IDictionary values = Values;
@@ -108,7 +108,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (culture == null)
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的区域信息对象不允许为null");
-                throw new VALRELIODataException("000013$CULTURE_NOT_ALLOWED_NULL", typeof(CultureInfo).FullName);
+                throw new VALRELIODataException(DataErrorCode.CULTURE_NOT_ALLOWED_NULL, typeof(CultureInfo).FullName);
             }
 
             var systemInfo = GetSystemInfo();
@@ -142,7 +142,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(cultureKey))
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的区域信息主键不允许为空或者null");
-                throw new VALRELIODataException("000014$CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY");
+                throw new VALRELIODataException(DataErrorCode.CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY);
             }
 
             ListDictionary values = null;
@@ -188,7 +188,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (culture == null)
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的区域信息对象不允许为null");
-                throw new VALRELIODataException("000013$CULTURE_NOT_ALLOWED_NULL", typeof(CultureInfo).FullName);
+                throw new VALRELIODataException(DataErrorCode.CULTURE_NOT_ALLOWED_NULL, typeof(CultureInfo).FullName);
             }
 
             var systemInfo = GetSystemInfo();
@@ -202,7 +202,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(cultureName))
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的区域信息主键不允许为空或者null");
-                throw new VALRELIODataException("000014$CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY");
+                throw new VALRELIODataException(DataErrorCode.CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY);
             }
 
             CultureInfo culture = CultureInfo.GetCultureInfo(cultureName);
@@ -354,7 +354,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(cultureName))
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的区域信息主键不允许为空或者null");
-                throw new VALRELIODataException("000014$CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY");
+                throw new VALRELIODataException(DataErrorCode.CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY);
             }
 
             CultureInfo culture = CultureInfo.GetCultureInfo(cultureName);
@@ -366,7 +366,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(cultureName))
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的区域信息主键不允许为空或者null");
-                throw new VALRELIODataException("000014$CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY");
+                throw new VALRELIODataException(DataErrorCode.CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY);
             }
 
             CultureInfo culture = CultureInfo.GetCultureInfo(cultureName);

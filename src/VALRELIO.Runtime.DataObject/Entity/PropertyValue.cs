@@ -99,7 +99,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (String.IsNullOrEmpty(propertyName))
             {
                 logger.WriteTraceLog(LogLevel.WARN, "传入的属性名为空或者null");
-                throw new VALRELIODataException("000007$PROPERTY_NAME_IS_NULL_OR_EMPTY", typeof(string).FullName);
+                throw new VALRELIODataException(DataErrorCode.PROPERTY_NAME_IS_NULL_OR_EMPTY, typeof(string).FullName);
             }
 
             this._propertyName = propertyName;

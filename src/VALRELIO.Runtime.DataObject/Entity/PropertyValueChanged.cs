@@ -22,7 +22,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (string.IsNullOrEmpty(propertyName))
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的属性名为空或者null");
-                throw new VALRELIODataException("000007$PROPERTY_NAME_IS_NULL_OR_EMPTY", typeof(string).FullName);
+                throw new VALRELIODataException(DataErrorCode.PROPERTY_NAME_IS_NULL_OR_EMPTY, typeof(string).FullName);
             }
 
             this.propertyName = propertyName;

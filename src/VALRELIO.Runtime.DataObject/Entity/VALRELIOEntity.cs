@@ -229,7 +229,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
                     return list;
                 }
                 logger.WriteTraceLog(LogLevel.Error, "该运行期属性不是集合类型");
-                throw new VALRELIODataException("000004$PROPERTY_IS_NOT_COLLECTION", entityInfo.FullName, propertyName);
+                throw new VALRELIODataException(DataErrorCode.PROPERTY_IS_NOT_COLLECTION, entityInfo.FullName, propertyName);
             }
             return list;
         }
@@ -301,7 +301,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if ((this._entityState != EntityState.Unchanged) && (this._entityState != EntityState.Modified))
             {
                 logger.WriteTraceLog(LogLevel.Error, "实体状态不能被标识为创建" + this.GetTypeName());
-                throw new VALRELIODataException("000009$ENTITY_STATE_CAN_NOT_BE_SET_TO_CREATED", this.GetTypeName());
+                throw new VALRELIODataException(DataErrorCode.ENTITY_STATE_CAN_NOT_BE_SET_TO_CREATED, this.GetTypeName());
             }
 
             this._entityState = EntityState.Created;
@@ -319,7 +319,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (this._entityState != EntityState.Unchanged)
             {
                 logger.WriteTraceLog(LogLevel.Error, "实体状态不能被标识为创建" + this.GetTypeName());
-                throw new VALRELIODataException("000010$ENTITY_STATE_CAN_NOT_BE_SET_TO_MODIFIED", this.GetTypeName());
+                throw new VALRELIODataException(DataErrorCode.ENTITY_STATE_CAN_NOT_BE_SET_TO_MODIFIED, this.GetTypeName());
             }
             this._entityState = EntityState.Modified;
         }
@@ -393,12 +393,12 @@ namespace VALRELIO.Runtime.DataObject.Entity
                          if (!(targetObject is VALRELIOEntity))
                          {
                              logger.WriteTraceLog(LogLevel.Error,"该" + targetObject.GetType().FullName + "实体必须继承自运行期实体{实体类型}" + this.GetTypeName());
-                             throw new VALRELIODataException("000002$ENTITY_CLASS_MUST_INHERIT_FROM_GTPENTITY",targetObject.GetType().FullName);
+                             throw new VALRELIODataException(DataErrorCode.ENTITY_CLASS_MUST_INHERIT_FROM_GTPENTITY,targetObject.GetType().FullName);
                          }
                          if (theEntity.GetTypeName() != srcEntity.GetTypeName())
                          {
                              logger.WriteTraceLog(LogLevel.Error, "实体列表的实体类型不匹配｛传入实体类型" + srcEntity.GetTypeName() + "，原实体类型｝" +theEntity.GetTypeName());
-                             throw new VALRELIODataException("000001$ENTITY_TYPE_IS_NOT_MATCH", srcEntity.GetTypeName(), theEntity.GetTypeName());
+                             throw new VALRELIODataException(DataErrorCode.ENTITY_TYPE_IS_NOT_MATCH, srcEntity.GetTypeName(), theEntity.GetTypeName());
                          }
                          if (!theEntity.GetEntityKey().Equals(srcEntity.GetEntityKey()))
                          {
@@ -452,7 +452,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             else if ((entity.GetEntityState() == EntityState.Created)&&(this.GetEntityState()!=EntityState.Created))
             {
                 logger.WriteTraceLog(LogLevel.Error, "实体状态不匹配");
-                throw new VALRELIODataException("000003$ENTITY_MERGE_STATE_NOT_MATCH",
+                throw new VALRELIODataException(DataErrorCode.ENTITY_MERGE_STATE_NOT_MATCH,
                     entity.GetTypeName(), entity.GetEntityState(), this.GetTypeName(), this.GetEntityState());
             }
             else
@@ -492,17 +492,17 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (entity == null)
             {
                 logger.WriteTraceLog(LogLevel.Error, "传入的" + typeof(IEntity).FullName + "类型实体为null");
-                throw new VALRELIODataException("000006$ENTITY_IS_NULL", typeof(IEntity).FullName);
+                throw new VALRELIODataException(DataErrorCode.ENTITY_IS_NULL, typeof(IEntity).FullName);
             }
             if (entity.GetTypeName() != this.GetTypeName())
             {
                 logger.WriteTraceLog(LogLevel.Error, "实体列表的实体类型不匹配");
-                throw new VALRELIODataException("000001$ENTITY_TYPE_IS_NOT_MATCH", entity.GetTypeName(), this.GetTypeName());
+                throw new VALRELIODataException(DataErrorCode.ENTITY_TYPE_IS_NOT_MATCH, entity.GetTypeName(), this.GetTypeName());
             }
             if (!(entity is VALRELIOEntity))
             {
                 logger.WriteTraceLog(LogLevel.Error, "该" + entity.GetTypeName() + "实体必须继承自运行期实体");
-                throw new VALRELIODataException("000002$ENTITY_CLASS_MUST_INHERIT_FROM_GTPENTITY",entity.GetTypeName());
+                throw new VALRELIODataException(DataErrorCode.ENTITY_CLASS_MUST_INHERIT_FROM_GTPENTITY,entity.GetTypeName());
             }
         }
         #endregion

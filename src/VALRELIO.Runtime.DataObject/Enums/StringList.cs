@@ -165,7 +165,7 @@ namespace VALRELIO.Runtime.DataObject
 		{
 			if (item.Contains(Splitter))
 			{
-				throw new VALRELIODataException("000022$INVALID_STRINGLIST_ITEM");
+				throw new VALRELIODataException(DataErrorCode.INVALID_STRINGLIST_ITEM);
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace VALRELIO.Runtime.DataObject.Entity.Collections
             if (srcList.GetTypeName() != this.GetTypeName())
             {
                 logger.WriteTraceLog(LogLevel.Error,"实体列表的实体类型不匹配 传入实体类型："+srcList.GetTypeName()+"，原实体类型："+this.typeName);
-                throw new VALRELIODataException("000001$ENTITY_TYPE_IS_NOT_MATCH", srcList.GetTypeName(), this.GetTypeName());
+                throw new VALRELIODataException(DataErrorCode.ENTITY_TYPE_IS_NOT_MATCH, srcList.GetTypeName(), this.GetTypeName());
             }
             IEntityList<T> srcEntityList = (IEntityList<T>)srcList;
             ((IEntityList<T>)this).Merge(srcEntityList);
@@ -58,7 +58,7 @@ namespace VALRELIO.Runtime.DataObject.Entity.Collections
                 if (entity.GetTypeName() != this.GetTypeName())
                 {
                     logger.WriteTraceLog(LogLevel.Error, "实体列表的实体类型不匹配 传入实体类型：" + entity.GetTypeName() + "，原实体类型：" + this.typeName);
-                    throw new VALRELIODataException("000001$ENTITY_TYPE_IS_NOT_MATCH",entity.GetTypeName(), this.GetTypeName());
+                    throw new VALRELIODataException(DataErrorCode.ENTITY_TYPE_IS_NOT_MATCH,entity.GetTypeName(), this.GetTypeName());
                 }
                 MergeAdd((T)entity);
             }
@@ -76,7 +76,7 @@ namespace VALRELIO.Runtime.DataObject.Entity.Collections
             if (srcEntityList.GetTypeName() != this.GetTypeName())
             {
                 logger.WriteTraceLog(LogLevel.Error, "实体列表的实体类型不匹配 传入实体类型：" + srcEntityList.GetTypeName() + "，原实体类型：" + this.typeName);
-                throw new VALRELIODataException("000001$ENTITY_TYPE_IS_NOT_MATCH", srcEntityList.GetTypeName(), this.GetTypeName());
+                throw new VALRELIODataException(DataErrorCode.ENTITY_TYPE_IS_NOT_MATCH, srcEntityList.GetTypeName(), this.GetTypeName());
             }
             foreach (T entity in srcEntityList)
             {
