@@ -30,9 +30,9 @@ namespace VALRELIO.Runtime.DataObject.Emit
             if (type == null)
             {
                 RootObjectType rootObjectType;
-                Type persisentEntityBaseType = GetPersistentEntityBaseType(metadataName, out rootObjectType);
+                Type persistentEntityBaseType = GetPersistentEntityBaseType(metadataName, out rootObjectType);
 
-                type = CreateDynamicEntityType(metadataName, persisentEntityBaseType, rootObjectType);
+                type = CreateDynamicEntityType(metadataName, persistentEntityBaseType, rootObjectType);
             }
             types = new[] { type };
             return true;
@@ -84,7 +84,7 @@ namespace VALRELIO.Runtime.DataObject.Emit
 
         private void CreateConstructor(TypeBuilder entityTypeBuilder, string metadataName, Type baseType)
         {
-            ConstructorBuilder methodBuilder = entityTypeBuilder.DefineConstructor(
+            ConstructorBuilder constructorBuilder = entityTypeBuilder.DefineConstructor(
                 MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.RTSpecialName,
                 CallingConventions.Standard, 
                 Type.EmptyTypes
@@ -97,7 +97,7 @@ namespace VALRELIO.Runtime.DataObject.Emit
                 null
             );
 
-            ILGenerator ilGen = methodBuilder.GetILGenerator();
+            ILGenerator ilGen = constructorBuilder.GetILGenerator();
             ilGen.Emit(OpCodes.Ldarg_0);
             ilGen.Emit(OpCodes.Ldstr, metadataName);
             ilGen.Emit(OpCodes.Call, baseConstructor);

@@ -131,10 +131,10 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
             IEntityInfo entityInfo = keyInfo.Entity;
             IPropertyInfo propInfo = keyInfo.KeyProperty;
-            Type exceptedKeyType = propInfo.DataType.BasicRuntimeType;
-            if (implicitCast && !exceptedKeyType.IsInstanceOfType(key))
+            Type expectedKeyType = propInfo.DataType.BasicRuntimeType;
+            if (implicitCast && !expectedKeyType.IsInstanceOfType(key))
             {
-                key = Convert.ChangeType(key, exceptedKeyType);
+                key = Convert.ChangeType(key, expectedKeyType);
             }
 
             return CreateEntityKey(entityInfo.FullName, key);

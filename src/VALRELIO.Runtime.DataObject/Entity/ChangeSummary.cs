@@ -41,11 +41,11 @@ namespace VALRELIO.Runtime.DataObject.Entity
             {
                 var values = this.entity as IPropertyValueEnumerable;
                 var collection = new System.Collections.Generic.List<string>(values.Count);
-                foreach (IPropertyValue info in values)
+                foreach (IPropertyValue propertyValue in values)
                 {
-                    if (((ICommittable) info).HasCommittableChanges())
+                    if (((ICommittable) propertyValue).HasCommittableChanges())
                     {
-                        collection.Add(info.PropertyName);
+                        collection.Add(propertyValue.PropertyName);
                     }
                 }
                 return collection.ToArray();

@@ -73,19 +73,19 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
             if (obj == null || obj.GetType() != GetType()) { return false; }
 
-            CompositeKey o = (CompositeKey)obj;
-            if (!EntityName.Equals(o.EntityName))
+            CompositeKey other = (CompositeKey)obj;
+            if (!EntityName.Equals(other.EntityName))
             {
                 return false;
             }
-            if (this._properties.Count != o._properties.Count)
+            if (this._properties.Count != other._properties.Count)
             {
                 return false;
             }
 
             foreach (DictionaryEntry dictionaryEntry in this._properties)
             {
-                if (!Object.Equals(dictionaryEntry.Value, o[(string)dictionaryEntry.Key]))
+                if (!Object.Equals(dictionaryEntry.Value, other[(string)dictionaryEntry.Key]))
                 {
                     return false;
                 }

@@ -41,7 +41,7 @@ namespace VALRELIO.Runtime.DataObject
             get { return _innerList.Count; }
         }
 
-        #region IDictItemInternal
+        #region IDataDictInternal
 
         string IDataDictInternal.QueryValue
         {
@@ -52,13 +52,13 @@ namespace VALRELIO.Runtime.DataObject
                 //当里面的所有item都不符合realKey时，取各项的Value
                 if (count == 0)
                 {
-                    return string.Join(Splitter, _innerList.Select(key => key.Value));
+                    return string.Join(Splitter, _innerList.Select(item => item.Value));
                 }
 
                 //当里面的所有item都符合realKey时，取各项的Key
                 if (count == _innerList.Count)
                 {
-                    return string.Join(Splitter, _innerList.Select(dict => dict.Key));
+                    return string.Join(Splitter, _innerList.Select(item => item.Key));
                 }
 
                 throw new NotSupportedException("无法确定里面的值的一致性");
@@ -159,11 +159,11 @@ namespace VALRELIO.Runtime.DataObject
         /// <returns>转化后的结果，在这个结果中key与value将会一一对应</returns>
         public static DataDictList ValueOf(string key, string value)
         {
-            string keyArry = key.Trim(SplitterChar);
-            string[] keys = keyArry.Split(SplitterChar);
+            string trimmedKey = key.Trim(SplitterChar);
+            string[] keys = trimmedKey.Split(SplitterChar);
 
-            string valueArry = value.Trim(SplitterChar);
-            string[] values = valueArry.Split(SplitterChar);
+            string trimmedValue = value.Trim(SplitterChar);
+            string[] values = trimmedValue.Split(SplitterChar);
 
             if (keys.Length != values.Length)
             {
@@ -179,11 +179,11 @@ namespace VALRELIO.Runtime.DataObject
             return dict;
         }
 
-        public static implicit operator DataDictList(DataDict[] dictArry)
+        public static implicit operator DataDictList(DataDict[] dictArray)
         {
             DataDictList list = new DataDictList();
 
-            foreach (var item in dictArry)
+            foreach (var item in dictArray)
             {
                 list.Add(item);
             }
@@ -308,13 +308,13 @@ namespace VALRELIO.Runtime.DataObject
             //当里面的所有item都不符合realKey时，取各项的Value
             if (count == 0)
             {
-                return string.Join(Splitter, _innerList.Select(key => key.Value));
+                return string.Join(Splitter, _innerList.Select(item => item.Value));
             }
 
             //当里面的所有item都符合realKey时，取各项的Key
             if (count == _innerList.Count)
             {
-                return string.Join(Splitter, _innerList.Select(dict => dict.Key));
+                return string.Join(Splitter, _innerList.Select(item => item.Key));
             }
 
             throw new NotSupportedException();
@@ -359,7 +359,7 @@ namespace VALRELIO.Runtime.DataObject
 
         #region properties
 
-        #region IDictItemInternal
+        #region IDataDictInternal
 
         bool IDataDictInternal.IsRealKey
         {
@@ -554,11 +554,11 @@ namespace VALRELIO.Runtime.DataObject
                 return false;
             }
 
-            DataDict dict2 = obj as DataDict;
+            DataDict other = obj as DataDict;
 
             if (this.Key.Length > 0)
             {
-                if (dict2.Key == this.Key)
+                if (other.Key == this.Key)
                 {
                     return true;
                 }
@@ -566,12 +566,12 @@ namespace VALRELIO.Runtime.DataObject
                 return false;
             }
 
-            if (dict2.Key.Length > 0)
+            if (other.Key.Length > 0)
             {
                 return false;
             }
 
-            return this.Value == dict2.Value;
+            return this.Value == other.Value;
         }
 
         public override int GetHashCode()

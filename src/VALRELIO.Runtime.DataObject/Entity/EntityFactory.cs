@@ -75,9 +75,9 @@ namespace VALRELIO.Runtime.DataObject.Entity
         /// <returns>实体列表类型</returns>
         public static Type GetListType(Type itemType)
         {
-            bool isValidItemType = !typeof(VALRELIOEntity).IsAssignableFrom(itemType);
+            bool isInvalidItemType = !typeof(VALRELIOEntity).IsAssignableFrom(itemType);
 
-            if (isValidItemType)
+            if (isInvalidItemType)
             {
                 logger.WriteTraceLog(LogLevel.Error,
                     string.Format("实体运行期类型[{0}]必须继承于类型BaseEntity{1}",

@@ -8,7 +8,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
     public interface IBaseEntity : IEntity, IAccessor, IEntityMergeable, ICommittable
     {
 
-        #region Obsolted Metheds
+        #region Obsolete Methods
 
         [Obsolete("本属性已过期，请使用GetChangeSummary方法")]
         ChangeSummary ChangeSummary

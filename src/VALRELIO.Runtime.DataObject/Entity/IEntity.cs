@@ -13,7 +13,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
     /// </summary>
     public interface IEntity : IAccessor
     {
-        #region Obsolted Methods
+        #region Obsolete Methods
         [Obsolete("本属性已过期，请使用GetEntityKey方法")]
         IEntityKey EntityKey
         {

@@ -3,7 +3,7 @@ using System.Globalization;
 namespace VALRELIO.Runtime.DataObject.Entity
 {
     /// <summary>
-    /// 版本化的联机语言文本访问器实现者接口
+    /// 版本化的多语言文本访问器实现者接口
     /// </summary>
     public interface IVersionedMultilingualAccessorImplementor
     {

@@ -188,8 +188,8 @@ namespace VALRELIO.Runtime.DataObject.Entity
             }
             else if (!(propInfo is ILinkPropertyInfo))
             {
-                curValue = CloneCurrentValue(_currentValue);
-                orgValue = CloneCurrentValue(_originalValue);
+                curValue = CloneValue(_currentValue);
+                orgValue = CloneValue(_originalValue);
             }
             else
             {
@@ -202,15 +202,15 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 else if ((linkPropInfo.Relation.RelationType == RelationType.OneToOne
                     && linkPropInfo.IsSource) || linkPropInfo.IsCollection)
                 {
-                    curValue = CloneCurrentValue(_currentValue);
-                    orgValue = CloneCurrentValue(_originalValue);
+                    curValue = CloneValue(_currentValue);
+                    orgValue = CloneValue(_originalValue);
                 }
             }
 
             return new PropertyValue(_propertyName, orgValue, curValue, _isDirty);
         }
 
-        private object CloneCurrentValue(object value)
+        private object CloneValue(object value)
         {
             if (value is ValueType)
             {

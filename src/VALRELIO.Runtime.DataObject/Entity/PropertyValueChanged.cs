@@ -12,7 +12,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         private static readonly IGTPLog logger = VALRELIOLogManager.GetLogger<PropertyValueChangedEventArgs>();
 
         /// <summary>
-        ///     时间参数构造方法
+        ///     事件参数构造方法
         /// </summary>
         /// <param name="propertyName">被修改的属性名称</param>
         /// <param name="oldValue">属性的旧值</param>
@@ -68,7 +68,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
     public class PropertyValueChangingEventArgs : PropertyValueChangedEventArgs
     {
         /// <summary>
-        ///     实体属性值修改中的时间参数构造方法
+        ///     实体属性值修改中的事件参数构造方法
         /// </summary>
         /// <param name="propertyName"></param>
         /// <param name="oldValue"></param>

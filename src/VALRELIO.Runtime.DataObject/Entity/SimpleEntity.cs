@@ -41,10 +41,10 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
         internal override AbstractEntity InternalClone()
         {
-            var that = (SimpleEntity)MemberwiseClone();
+            var newEntity = (SimpleEntity)MemberwiseClone();
             var newPropertyValues = new SortedList<string, object>();
 
-            that.propertyValues = newPropertyValues;
+            newEntity.propertyValues = newPropertyValues;
 
             foreach (var entry in this.propertyValues)
             {
@@ -57,7 +57,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 newPropertyValues.Add(entry.Key, value);
             }
 
-            return that;
+            return newEntity;
         }
 
         internal override IList GetInnerList(string propertyName)

@@ -79,12 +79,12 @@ namespace VALRELIO.Runtime.DataObject.Entity
             if (this == obj) return true;
             if (obj == null || obj.GetType() != this.GetType()) return false;
 
-            SingleKey<T> obj2 = (SingleKey<T>)obj;
+            SingleKey<T> other = (SingleKey<T>)obj;
            
             //判断是否是同一个实体的主键及主键值是否相等
-            if (EntityName == obj2.EntityName)
+            if (EntityName == other.EntityName)
             {
-                if (Value.Equals(obj2.Value))
+                if (Value.Equals(other.Value))
                 {
                     return true;
                 }

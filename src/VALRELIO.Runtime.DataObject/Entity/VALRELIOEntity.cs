@@ -414,16 +414,16 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 else if (pValueObj is IEntityList)
                 {
                     IEntityList innerList = pValueObj as IEntityList;
-                    IEntityList srcList = targetObject as IEntityList;
-                    if (srcList == null)
+                    IEntityList targetList = targetObject as IEntityList;
+                    if (targetList == null)
                     {
-                        srcList = innerList.Clone() as IEntityList;
-                        targetObject = srcList;
+                        targetList = innerList.Clone() as IEntityList;
+                        targetObject = targetList;
                     }
                     else
                     {
                         // 将合并委托给实体列表，它将实现将多个实体填充到实体列表之中
-                        srcList.Merge(innerList);
+                        targetList.Merge(innerList);
                         continue;
                     }
                 }
@@ -433,8 +433,8 @@ namespace VALRELIO.Runtime.DataObject.Entity
                     object realValue;
                     if (pValueObj is ICloneable)
                     {
-                        ICloneable clonedValue = pValueObj as ICloneable;
-                        realValue = clonedValue.Clone();
+                        ICloneable cloneable = pValueObj as ICloneable;
+                        realValue = cloneable.Clone();
                     }
                     else
                     {

@@ -18,7 +18,7 @@ namespace VALRELIO.Runtime.DataObject.Enums
     [DebuggerDisplay("TypeName: {TypeName}, Name: {Name}, Value: {Value}")]
     public class VALRELIOEnum : IEnum, ISerializable, IConvertible, IComparable<VALRELIOEnum>
     {
-        #region MyRegion
+        #region 复合枚举
         private static readonly VALRELIOEnum[] EmptyArray = new VALRELIOEnum[0];
 
         protected VALRELIOEnum(string typeName, IEnumerable<VALRELIOEnum> enumValues)
@@ -109,28 +109,28 @@ namespace VALRELIO.Runtime.DataObject.Enums
             {
                 notNullEnum = enum1;
             }
-            SortedSet<VALRELIOEnum> sortedSet2;
+            SortedSet<VALRELIOEnum> sortedSet;
             if (notNullEnum != null)
             {
-                sortedSet2 = callback(notNullEnum.ToArray(), EmptyArray);
-                if (sortedSet2.Count == 1)
+                sortedSet = callback(notNullEnum.ToArray(), EmptyArray);
+                if (sortedSet.Count == 1)
                 {
                     return notNullEnum;
                 }
-                return notNullEnum.CreateCompositeEnum(sortedSet2);
+                return notNullEnum.CreateCompositeEnum(sortedSet);
             }
             if (enum2.TypeName != enum1.TypeName)
             {
                 throw new InvalidCastException(string.Format("enum2: {0}, target: {1}", enum2.TypeName, enum1.TypeName));
             }
-            sortedSet2 = callback(enum1.ToArray(), enum2.ToArray());
-            if (sortedSet2.Count == 1)
+            sortedSet = callback(enum1.ToArray(), enum2.ToArray());
+            if (sortedSet.Count == 1)
             {
-                notNullEnum = sortedSet2.Max;
+                notNullEnum = sortedSet.Max;
             }
             else
             {
-                notNullEnum = enum1.CreateCompositeEnum(sortedSet2);
+                notNullEnum = enum1.CreateCompositeEnum(sortedSet);
             }
             return notNullEnum;
         }

@@ -19,14 +19,14 @@ namespace VALRELIO.Runtime.DataObject
 		{
 			get
 			{
-				List<string> vs = new List<string>();
+				List<string> values = new List<string>();
 
 				foreach (T item in _innerList)
 				{
-					vs.Add(item.Value);
+					values.Add(item.Value);
 				}
 
-				return vs;
+				return values;
 			}
 		}
 
