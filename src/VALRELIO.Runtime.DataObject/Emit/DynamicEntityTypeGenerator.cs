@@ -117,16 +117,14 @@ namespace VALRELIO.Runtime.DataObject.Emit
                 //实体有可能是继承自平台对象,找到平台类
                 //VALRELIOEntity创建继承自平台类的动态类型
                 IPersistentEntityInfo current = entityInfo as IPersistentEntityInfo;
-                IPersistentEntityInfo platformInfo;
                 do
                 {
                     if (platformEntityTypeMappings.TryGetValue(current.FullName, out type))
                     {
                         return type;
                     }
-                    platformInfo = current.ParentEntity;
-                    current = platformInfo;
-                } while (platformInfo != null);
+                    current = current.ParentEntity;
+                } while (current != null);
 
                 return typeof(VALRELIOEntity);
             }

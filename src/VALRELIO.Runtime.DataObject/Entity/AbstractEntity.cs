@@ -10,7 +10,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using EntityFactory = VALRELIO.Runtime.DataObject.Entity.EntityFactory;
 
 namespace VALRELIO.Runtime.DataObject.Entity
 {

@@ -25,7 +25,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             
             public const string METADATA_NAME = "VALRELIO.Runtime.Metadata.BaseTree";
                     public BaseTree()
-			        : base("VALRELIO.Runtime.Metadata.BaseTree")
+			        : base(METADATA_NAME)
 		    {
 		    }
     		

@@ -17,7 +17,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
         public ChangeSummary(IBaseEntity entity)
         {
-            if ((object) entity == null)
+            if (entity == null)
             {
                 logger.WriteTraceLog(LogLevel.DebugMode, "传入的 " + typeof(IEntity).FullName + " 类型实体为null");
                 throw new VALRELIODataException(DataErrorCode.ENTITY_IS_NULL, typeof(IEntity).FullName);
@@ -28,7 +28,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
         internal IEntity Entity
         {
-            get { return (IEntity) this.entity; }
+            get { return this.entity; }
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace VALRELIO.Runtime.DataObject
 
         private void CheckStrLimit(string str)
         {
-            if (str != null && str.Contains(","))
+            if (str != null && str.Contains(Splitter))
             {
                 throw new Exception("字典类型的的值不允许含有[,]");
             }

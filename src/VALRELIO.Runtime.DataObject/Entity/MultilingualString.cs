@@ -73,9 +73,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 throw new VALRELIODataException(DataErrorCode.CULTURE_KEY_NOT_ALLOWED_NULL_OR_EMPTY, typeof(string).FullName);
             }
 
-            IDictionary values = Values;
-
-            return (string) values[cultureKey];
+            return (string) Values[cultureKey];
         }
 
         internal IDictionary Values
@@ -152,10 +150,9 @@ namespace VALRELIO.Runtime.DataObject.Entity
                 {
                     values = new ListDictionary();
 
-                    var dictionary = (IDictionary) _originalValues;
-                    if (dictionary.Count > 0)
+                    if (_originalValues.Count > 0)
                     {
-                        foreach (DictionaryEntry entry in dictionary)
+                        foreach (DictionaryEntry entry in _originalValues)
                         {
                             values.Add(entry.Key, entry.Value);
                         }

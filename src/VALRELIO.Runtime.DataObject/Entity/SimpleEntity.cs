@@ -153,7 +153,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
             sbKeys.Append("\r\n");
 
-            return ((sbKeys).ToString() + sbValues).ToString();
+            return sbKeys.ToString() + sbValues;
         }
 
         protected SimpleEntity(SerializationInfo info, StreamingContext context)

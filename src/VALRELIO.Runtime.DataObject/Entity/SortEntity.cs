@@ -18,7 +18,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
             
             public const string METADATA_NAME = "VALRELIO.Runtime.Metadata.SortEntity";
                     public SortEntity()
-			        : base("VALRELIO.Runtime.Metadata.SortEntity")
+			        : base(METADATA_NAME)
 		    {
 		    }
     		

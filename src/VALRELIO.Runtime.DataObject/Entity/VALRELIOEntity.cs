@@ -103,8 +103,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         protected override string[] GetProperties()
         {
             PropertyValueCollection pValues = this._propertyValues;
-            int len = pValues.Count;
-            string[] names = new string[len];
+            string[] names = new string[pValues.Count];
             for (int i = 0; i < pValues.Count; i++)
             {
                 names[i] = pValues[i].PropertyName;
@@ -363,9 +362,8 @@ namespace VALRELIO.Runtime.DataObject.Entity
             //遍历被引用的实体属性值
             foreach (IPropertyValue propValue in pValues)
             {
-                IPropertyValue pValue = propValue;
-                string propName = pValue.PropertyName;
-                object pValueObj = pValue.Value;
+                string propName = propValue.PropertyName;
+                object pValueObj = propValue.Value;
 
                  IPropertyValue targetPropertyValue = this._propertyValues.Contains(propName)?this._propertyValues[propName] : null;
                  object targetObject = null; 
@@ -381,7 +379,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
                 if (pValueObj is VALRELIOEntity)
                 {
-                    VALRELIOEntity srcEntity = pValue.Value as VALRELIOEntity;
+                    VALRELIOEntity srcEntity = propValue.Value as VALRELIOEntity;
 
                      if (targetObject == null)
                      {
@@ -514,7 +512,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
         private bool HasChanges(bool deep)
         {
             // 实体状态如果修改，说明改变了
-            if ((this._entityState != EntityState.Unchanged) && ((int)this._entityState != 0))
+            if ((this._entityState != EntityState.Unchanged) && (this._entityState != EntityState.CreateAndDeleted))
             {
                 return true;
             }
@@ -609,8 +607,7 @@ namespace VALRELIO.Runtime.DataObject.Entity
 
         object IVersionedPropertyAccessorImplementor.Get(string propertyName, EntityValueVersion version)
         {
-            object value = this.GetValue(propertyName, version);
-            return value;
+            return this.GetValue(propertyName, version);
         }
 
         void IVersionedPropertyAccessorImplementor.Set(string propertyName, EntityValueVersion version, object value)

@@ -200,8 +200,6 @@ namespace VALRELIO.Runtime.DataObject.Enums
         {
             CheckEnumTypeName(typeName);
 
-            var definition = _helper.GetEnumInfo(typeName);
-
             var items = GetEnumItems(typeName);
 
             var values = valuesStr.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);

@@ -100,30 +100,24 @@ namespace VALRELIO.Runtime.DataObject.Entity.Collections
 
         void ICommittable.AcceptChanges()
         {
-            VALRELIOEntity entity;
-            foreach (T entityObj in this.Items)
+            foreach (T entity in this.Items)
             {
-                entity = (VALRELIOEntity)(object) entityObj;
                 entity.AcceptChanges();
             }
         }
 
         void ICommittable.RejectChanges()
         {
-            VALRELIOEntity entity;
-            foreach (T entityObj in this.Items)
+            foreach (T entity in this.Items)
             {
-                entity = (VALRELIOEntity) (object)entityObj;
                 entity.RejectChanges();
             }
         }
 
         bool ICommittable.HasCommittableChanges()
         {
-            VALRELIOEntity entity;
-            foreach (T entityObj in this.Items)
+            foreach (T entity in this.Items)
             {
-                entity = (VALRELIOEntity)(object) entityObj;
                 if (entity.HasCommittableChanges())
                 {
                     return true;
