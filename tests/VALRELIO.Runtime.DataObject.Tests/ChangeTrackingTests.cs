@@ -4,7 +4,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 3: tracking, accepting and rejecting changes.
+    /// Tracking, accepting and rejecting changes.
     /// </summary>
     public class ChangeTrackingTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 5: child lists.
+    /// Child lists.
     /// </summary>
     public class ChildListTests
     {

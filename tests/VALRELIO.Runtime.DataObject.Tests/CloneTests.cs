@@ -5,7 +5,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 7: cloning entities.
+    /// Cloning entities.
     /// </summary>
     public class CloneTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 1: entities created from metadata.
+    /// Entities created from metadata.
     /// </summary>
     public class EntityCreationTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 4: entity keys.
+    /// Entity keys.
     /// </summary>
     public class EntityKeyTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 10: enums.
+    /// Enums.
     /// </summary>
     public class EnumTests
     {

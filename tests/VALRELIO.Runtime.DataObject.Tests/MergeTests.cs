@@ -6,7 +6,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 6: merging entities.
+    /// Merging entities.
     /// </summary>
     public class MergeTests
     {

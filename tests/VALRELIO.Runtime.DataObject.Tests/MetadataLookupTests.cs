@@ -9,7 +9,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 16: metadata look-ups through MetadataHelper.
+    /// Metadata look-ups through MetadataHelper.
     /// </summary>
     public class MetadataLookupTests
     {

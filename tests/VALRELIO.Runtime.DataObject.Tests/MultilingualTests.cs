@@ -8,7 +8,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 8: multilingual text.
+    /// Multilingual text.
     /// </summary>
     public class MultilingualTests
     {

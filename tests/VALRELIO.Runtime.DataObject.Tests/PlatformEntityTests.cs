@@ -4,7 +4,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 15: the platform's BaseTree and SortEntity.
+    /// The platform's BaseTree and SortEntity.
     /// </summary>
     public class PlatformEntityTests
     {

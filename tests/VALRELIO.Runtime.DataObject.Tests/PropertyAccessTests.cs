@@ -7,7 +7,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 2: reading and writing properties.
+    /// Reading and writing properties.
     /// </summary>
     public class PropertyAccessTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 9: property events.
+    /// Property events.
     /// </summary>
     public class PropertyEventTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 14: simple (query and model) entities.
+    /// Simple (query and model) entities.
     /// </summary>
     public class SimpleEntityTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace VALRELIO.Runtime.DataObject.Tests
 {
     /// <summary>
-    /// Job 11: enum lists.
+    /// Enum lists.
     /// </summary>
     public class EnumListTests
     {
@@ -34,7 +34,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
     }
 
     /// <summary>
-    /// Job 12: string lists.
+    /// String lists.
     /// </summary>
     public class StringListTests
     {
@@ -65,7 +65,7 @@ namespace VALRELIO.Runtime.DataObject.Tests
     }
 
     /// <summary>
-    /// Job 13: data dictionaries.
+    /// Data dictionaries.
     /// </summary>
     public class DataDictTests
     {
